@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Util.Sounds
+{
+  public class SoundsObject : ScriptableObject
+  {
+    public AudioClip[] Sounds;
+  }
+}

@@ -1,0 +1,54 @@
+using System;
+
+using UnityEngine;
+using UnityEngine.UI;
+using Util;
+
+public class FeverTimer : MonoBehaviour
+{
+	private const int FeverTime = 12;
+
+	public Text timerText;
+
+	public AppearScript appear;
+	public Timer timer;
+
+	private DateTime? starttime;
+	private DateTime nowtime;
+	private TimeSpan time;
+
+	void Start()
+	{
+		starttime = SingletonMonoBehaviour<AppData>.Instance.SaveData.FeverStartTime;
+	}
+
+	void Update()
+	{
+		if (starttime.HasValue)
+		{
+			appear = SingletonMonoBehaviour<AppearScript>.Instance;
+
+			appear.appearNextTime = 0.075f;
+
+			nowtime = DateTime.Now;
+
+			time = nowtime - starttime.Value;
+
+			if (FeverTimer.FeverTime <= time.TotalSeconds)
+			{
+				appear.appearNextTime = 15.0f;
+				timerText.enabled = false;
+				starttime = DateTime.MinValue;
+				SingletonMonoBehaviour<AppData>.Instance.SaveData.FeverStartTime = starttime;
+				starttime = DateTime.Now;
+				SingletonMonoBehaviour<AppData>.Instance.SaveData.FeverTime = starttime.Value;
+				PlayerPrefs.Save();
+				starttime = null;
+			}
+			else
+			{
+				timerText.text = "フィーバー中\nあと" + (new TimeSpan(0, 0, FeverTimer.FeverTime) - time).ToString("ss");
+			}
+		}
+	}
+}
