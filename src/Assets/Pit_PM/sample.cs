@@ -1,5 +1,4 @@
 using UnityEngine;
-using Util.UI.ItemCard.ItemData;
 
 public class Sumple : MonoBehaviour
 {

@@ -72,13 +72,13 @@ public class Timer : MonoBehaviour
     public void ShowMovie()
     {
         SoundManager.Instance.PauseBGM();
-        AdManager.SetDelegate(AdfurikunMovieRewardUtility.ADF_MovieStatus.AdClose, CloseMovie);
+        AdManager.SetDelegate(AdfurikunMovieRewardUtility.ADF_MovieStatus.ADF_NOTPLAY, CloseMovie);
         AdManager.ShowMovie();
     }
 
     public void CloseMovie()
     {
-        AdManager.RemoveDelegate(AdfurikunMovieRewardUtility.ADF_MovieStatus.AdClose, CloseMovie);
+        AdManager.RemoveDelegate(AdfurikunMovieRewardUtility.ADF_MovieStatus.ADF_NOTPLAY, CloseMovie);
         Fever2.SetActive(true);
         SoundManager.Instance.ResumBGM();
     }

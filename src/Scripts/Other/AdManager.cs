@@ -91,7 +91,7 @@ public static class AdManager
 		}
 	}
 
-	public static void ShowCustomSizeAd(int index)
+	public static void ShowCustomSizeAd(int index = 0)
 	{
 		if (SingletonMonoBehaviour<AdGenerationBannerManager>.Instance.RectangleBanner[index].CheckShow)
 		{
@@ -99,7 +99,7 @@ public static class AdManager
 		}
 	}
 
-	public static void HideCustomSizeAd(int index)
+	public static void HideCustomSizeAd(int index = 0)
 	{
 		if (SingletonMonoBehaviour<AdGenerationBannerManager>.Instance.RectangleBanner[index].IsVisible)
 		{
@@ -107,7 +107,7 @@ public static class AdManager
 		}
 	}
 
-	public static void ShowInterAd(int index)
+	public static void ShowInterAd(int index = 0)
 	{
 		if (SingletonMonoBehaviour<AdGenerationBannerManager>.Instance.InterstitialBanner[index].CheckShow)
 		{

@@ -218,7 +218,7 @@ namespace Util.UI.Text.TextController {
             }
             // テキストスピードが指定されていなければそのまま返却
             if (TextSpeed != null) {
-                return insertSpaceText(getRepairText(DisplayData.DisplayData.TextData).Substring(0, DisplayCharacterCount));
+                return insertSpaceText(getRepairText(DisplayData.DisplayData.TextData.Substring(0, DisplayCharacterCount)));
             } else {
                 return getRepairText(DisplayData.DisplayData.TextData);
             }

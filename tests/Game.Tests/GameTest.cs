@@ -1,0 +1,63 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary> Each test starts from a clean engine and empty PlayerPrefs (the engine is global state). </summary>
+public abstract class GameTest : IDisposable
+{
+    protected GameTest()
+    {
+        PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N") + ".txt");
+        Engine.Reset();
+    }
+
+    public void Dispose()
+    {
+        File.Delete(PlayerPrefs.FilePath);
+    }
+
+    /// <summary> Loads `title` through the player's builders and runs its first frame. </summary>
+    protected static void StartGame()
+    {
+        Scenes.Start();
+        Engine.Frame();
+    }
+
+    protected static void Click(string name, int n = 1)
+    {
+        Assert.Null(Engine.Click(name, n));
+        Engine.Frame();
+    }
+
+    protected static T Find<T>(string name, int n = 1) where T : Component
+    {
+        GameObject go = Engine.Find(name, n);
+        Assert.NotNull(go);
+        return go.GetComponent<T>();
+    }
+
+    protected static string TextOf(string name, int n = 1)
+    {
+        return Find<UnityEngine.UI.Text>(name, n).text;
+    }
+
+    /// <summary> Runs frames until the condition holds, failing after the given seconds. </summary>
+    protected static void RunUntil(Func<bool> condition, float seconds = 10f)
+    {
+        DateTime end = DateTime.Now.AddSeconds(seconds);
+        while (!condition())
+        {
+            Assert.True(DateTime.Now < end, "timed out");
+            Engine.Run(0.02f);
+        }
+    }
+
+    protected static void AssertNoException()
+    {
+        Assert.DoesNotContain(Engine.Log, line => line.StartsWith("EXCEPTION"));
+    }
+}
