@@ -30,9 +30,11 @@ namespace UnityEngine
 
         public static Scene ActiveScene { get; private set; }
 
-        /// <summary> Forgets every object, scene and log line, and reads PlayerPrefs anew from its file. </summary>
+        /// <summary> Destroys every object, forgets scenes and log, and reads PlayerPrefs anew from its file. </summary>
         public static void Reset()
         {
+            foreach (GameObject go in Roots()) Destroy(go);
+            FlushDestroyed();
             objects.Clear();
             pendingDestroy.Clear();
             scenes.Clear();

@@ -27,6 +27,25 @@ public abstract class GameTest : IDisposable
         Engine.Frame();
     }
 
+    /// <summary> Loads a scene at once, as the game does at the end of a frame, and runs its first frames. </summary>
+    protected static void Load(string scene)
+    {
+        Engine.LoadSceneNow(Engine.SceneIndex(scene));
+        Engine.Frame();
+        Engine.Frame();
+    }
+
+    /// <summary> Clicks `next` until the last page's `last` button shows, then clicks it. </summary>
+    protected static void ReadToEnd(string next = "NEXT", string last = "LAST")
+    {
+        for (int i = 0; Engine.Find(last) == null; i++)
+        {
+            Assert.True(i < 20, "the last button never showed");
+            Click(next);
+        }
+        Click(last);
+    }
+
     protected static void Click(string name, int n = 1)
     {
         Assert.Null(Engine.Click(name, n));
@@ -58,6 +77,7 @@ public abstract class GameTest : IDisposable
 
     protected static void AssertNoException()
     {
-        Assert.DoesNotContain(Engine.Log, line => line.StartsWith("EXCEPTION"));
+        string exception = Engine.Log.FirstOrDefault(line => line.StartsWith("EXCEPTION"));
+        Assert.True(exception == null, exception);
     }
 }
