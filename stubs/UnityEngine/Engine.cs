@@ -209,6 +209,8 @@ namespace UnityEngine
         {
             if (!go.activeSelf) return;
             sb.Append(new string(' ', depth * 2)).Append(go.name);
+            if (go.transform is RectTransform rect && (rect.anchorMin.x != 0f || rect.anchorMax.x != 1f))
+                sb.Append(" anchors x ").Append(rect.anchorMin.x.ToString("0.##")).Append("..").Append(rect.anchorMax.x.ToString("0.##"));
             foreach (Component c in go.components)
             {
                 switch (c)
