@@ -177,9 +177,9 @@ public static class Scenes
 
         GameObject items = Obj("Items", root);
         Set(appear, "itemparent", items);
-        var spots = new PopTouch[8];
+        var spots = new PopTouch[20];
         for (int i = 0; i < spots.Length; i++)
-            spots[i] = new PopTouch { PopPos = new Vector3(150 + 150 * (i % 4), 400 + 300 * (i / 4), 0), index = i };
+            spots[i] = new PopTouch { PopPos = new Vector3(75 + 150 * (i % 5), 300 + 200 * (i / 5), 0), index = i };
         Set(appear, "popArray", spots);
 
         Transform spTarget = Obj("SPTarget", root).transform;

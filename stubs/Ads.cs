@@ -110,10 +110,10 @@ public class AdfurikunMovieRewardUtility
 
     internal static void Reset() { current = null; }
 
+    /// <summary> Loads the next movie; the SDK reports that later, so no callback is made from here. </summary>
     public void initializeMovieReward()
     {
         prepared = true;
-        onPrepareSuccess?.Invoke(AppId);
     }
 
     public bool isPreparedMovieReward() { return prepared; }

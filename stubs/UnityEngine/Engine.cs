@@ -21,6 +21,7 @@ namespace UnityEngine
         private static long order;
         private static bool loading;
         private static int? pendingScene;
+        private static bool paused;
 
         /// <summary> Every line logged so far (Debug.Log, errors, exceptions, stand-in lines). </summary>
         public static readonly List<string> Log = new List<string>();
@@ -41,6 +42,7 @@ namespace UnityEngine
             Log.Clear();
             pendingScene = null;
             loading = false;
+            paused = false;
             ActiveScene = default;
             SceneManager.ClearHandlers();
             Time.Reset();
@@ -95,6 +97,7 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.Tick();
+            if (paused) return;
             foreach (MonoBehaviour mb in Behaviours().Where(b => b.awoken && !b.started && Live(b)).ToList())
             {
                 if (!Live(mb) || mb.started) continue;
@@ -164,7 +167,13 @@ namespace UnityEngine
         public static string Touch(string name, int n = 1)
         {
             GameObject go = Find(name, n);
-            if (go == null) return "no active object named " + name;
+            return go == null ? "no active object named " + name : Touch(go);
+        }
+
+        /// <summary> Touches that object with one finger (pointer enter). </summary>
+        public static string Touch(GameObject go)
+        {
+            string name = go.name;
             IPointerEnterHandler[] handlers = go.GetComponents<IPointerEnterHandler>();
             if (handlers.Length == 0) return name + " does not take touches";
             Input.touches = new[] { new Touch() };
@@ -177,9 +186,10 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary> Sends OnApplicationPause to every live script. </summary>
+        /// <summary> Sends OnApplicationPause to every live script; no frame runs while the app is paused. </summary>
         public static void Pause(bool pause)
         {
+            paused = pause;
             foreach (MonoBehaviour mb in Behaviours().Where(b => b.awoken && Live(b)).ToList())
                 Invoke(mb, "OnApplicationPause", pause);
         }
