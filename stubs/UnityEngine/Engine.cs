@@ -134,12 +134,12 @@ namespace UnityEngine
             return objects.Where(g => g.transform.parent == null).ToList();
         }
 
-        /// <summary> The n-th (from 1) active object of that name, parents before children. </summary>
+        /// <summary> The n-th (from 1) active object of that name that is not being destroyed, parents first. </summary>
         public static GameObject Find(string name, int n = 1)
         {
             foreach (GameObject root in Roots())
                 foreach (GameObject go in Walk(root))
-                    if (go.name == name && go.activeInHierarchy && --n == 0) return go;
+                    if (go.name == name && go.activeInHierarchy && !go.pendingDestroy && --n == 0) return go;
             return null;
         }
 
@@ -217,7 +217,7 @@ namespace UnityEngine
 
         private static void Describe(GameObject go, int depth, StringBuilder sb)
         {
-            if (!go.activeSelf) return;
+            if (!go.activeSelf || go.pendingDestroy) return;
             sb.Append(new string(' ', depth * 2)).Append(go.name);
             if (go.transform is RectTransform rect && (rect.anchorMin.x != 0f || rect.anchorMax.x != 1f))
                 sb.Append(" anchors x ").Append(rect.anchorMin.x.ToString("0.##")).Append("..").Append(rect.anchorMax.x.ToString("0.##"));

@@ -229,7 +229,7 @@ namespace UnityEngine
 
         public bool isPlaying
         {
-            get { return playing && clip != null && (loop || Time.time - startedAt <= Math.Max(clip.length, 0.5f)); }
+            get { return playing && clip != null && (loop || Time.time - startedAt <= clip.length); }
         }
 
         public void Play() { PlayDelayed(0f); }
