@@ -339,6 +339,10 @@ public class SaveData
 			{
 			if (itemLevel == null)
 			{
+				if (AppData.Instance.ItemDatas == null)
+				{
+					AppData.Instance.LoadItemData();
+				}
 				string str = PlayerPrefs.GetString(PrefKey.ItemLevel.ToString());
 
 				itemLevel = new Dictionary<int, int>();
