@@ -75,30 +75,31 @@ public static class Scenes
             Last.SetActive(false);
         }
 
-        public void Wire(Object target)
+        /// <summary> Hands the parts to a story controller and wires its page buttons. </summary>
+        public void Fill(Component story, string centre = "CenterImage")
         {
-            OnEvent(Next.onClick, target, "OnClick");
-            OnEvent(Back.onClick, target, "BackOnClick");
+            Set(story, "storyText", Story);
+            Set(story, "pageText", Page);
+            Set(story, "LastButton", Last);
+            Set(story, "backButton", Back);
+            Set(story, "LeftFace", Left);
+            Set(story, "RightFace", Right);
+            Set(story, centre, Center);
+            Set(story, "EventName", Name);
+            OnEvent(Next.onClick, story, "OnClick");
+            OnEvent(Back.onClick, story, "BackOnClick");
         }
     }
 
     private static OtherStoryController StoryPanel(Reader reader, int number, TitleStart title, Image fade)
     {
         OtherStoryController story = Add<OtherStoryController>(reader.Panel);
-        story.storyText = reader.Story;
-        story.pageText = reader.Page;
-        story.LastButton = reader.Last;
-        story.backButton = reader.Back;
-        story.LeftFace = reader.Left;
-        story.RightFace = reader.Right;
-        story.EventImage = reader.Center;
-        story.EventName = reader.Name;
+        reader.Fill(story, "EventImage");
         story.LastButtonText = reader.Last.transform.Find("LastText").GetComponent<Text>();
         story.Number = number;
         story.story = reader.Panel;
         story.title = title;
         story.fade = fade;
-        reader.Wire(story);
         OnEvent(reader.Last.GetComponent<Button>().onClick, story, "LastOnClick");
         return story;
     }
@@ -316,18 +317,10 @@ public static class Scenes
 
         var reader = new Reader("Story", root, "", "閉じる");
         StoryController story = Add<StoryController>(reader.Panel);
-        story.storyText = reader.Story;
-        story.pageText = reader.Page;
-        story.LastButton = reader.Last;
-        story.backButton = reader.Back;
-        story.LeftFace = reader.Left;
-        story.RightFace = reader.Right;
-        story.CenterImage = reader.Center;
-        story.EventName = reader.Name;
+        reader.Fill(story);
         story.suppression = suppression;
         story.ED = ending.Panel;
         story.fade = area.fade;
-        reader.Wire(story);
         OnEvent(reader.Last.GetComponent<Button>().onClick, story, "LastOnClick");
         GameObject popup = Obj("StoryPopUp", reader.Panel, false);
         popup.transform.localScale = Vector3.zero;
@@ -421,15 +414,7 @@ public static class Scenes
 
         var reader = new Reader("ArchiveStory", root, "", "やめる");
         ArchiveStoryController story = Add<ArchiveStoryController>(reader.Panel);
-        story.storyText = reader.Story;
-        story.pageText = reader.Page;
-        story.LastButton = reader.Last;
-        story.backButton = reader.Back;
-        story.LeftFace = reader.Left;
-        story.RightFace = reader.Right;
-        story.CenterImage = reader.Center;
-        story.EventName = reader.Name;
-        reader.Wire(story);
+        reader.Fill(story);
         TransitionClose close = Add<TransitionClose>(reader.Panel);
         close.myself = reader.Panel;
         OnEvent(reader.Last.GetComponent<Button>().onClick, story, "DeleteOnClick", close, "OnClick", archive, "ButtonClick");
