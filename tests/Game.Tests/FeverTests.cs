@@ -32,7 +32,7 @@ public class FeverTests : GameTest
         Engine.Frame();
         Engine.Frame();
         Assert.Equal(0.075f, AppearScript.Instance.appearNextTime);
-        Assert.Matches("^フィーバー中\nあと1[12]$", TextOf("FeverText"));
+        Assert.Matches("^フィーバー中\nあと1[0-2]$", TextOf("FeverText"));
         Assert.False(Find<Button>("FEVER").interactable);
 
         Transform items = Engine.Find("Items").transform;

@@ -32,8 +32,9 @@ public class LibraryTests
         int closed = 0;
         TextController text = Controller(() => closed++, "abc", "de");
 
+        text.DisplayTextTimer = new Util.Timer(DateTime.Now, 60000f);
         Assert.Equal("a", text.DisplayText());
-        System.Threading.Thread.Sleep(120);
+        text.DisplayTextTimer = new Util.Timer(DateTime.Now.AddSeconds(-1), 50f);
         Assert.Equal("ab", text.DisplayText());
 
         Assert.Equal("abc", text.OnClick_NextButton());
