@@ -47,7 +47,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products.Add(new Product(new ProductDefinition(id, type)));
+            products.Add(new Product(new ProductDefinition(id)));
             return this;
         }
 
@@ -56,15 +56,10 @@ namespace UnityEngine.Purchasing
 
     public class ProductDefinition
     {
-        internal ProductDefinition(string id, ProductType type)
-        {
-            this.id = id;
-            this.type = type;
-        }
+        internal ProductDefinition(string id) { this.id = id; }
 
         public string id { get; }
         public string storeSpecificId { get { return id; } }
-        public ProductType type { get; }
     }
 
     public class Product

@@ -16,6 +16,7 @@ public class iTween : MonoBehaviour
     private bool begun;
     private bool paused;
     private bool pingPong;
+    private bool local;
     private Vector3 from, to;
     private float fromValue, toValue;
     private AudioSource audioSource;
@@ -74,7 +75,7 @@ public class iTween : MonoBehaviour
     private void Begin()
     {
         begun = true;
-        bool local = args.Contains("islocal") && Convert.ToBoolean(args["islocal"]);
+        local = args.Contains("islocal") && Convert.ToBoolean(args["islocal"]);
         switch (kind)
         {
             case Kind.Move:
@@ -136,7 +137,6 @@ public class iTween : MonoBehaviour
 
     private void Apply(float t)
     {
-        bool local = args.Contains("islocal") && Convert.ToBoolean(args["islocal"]);
         switch (kind)
         {
             case Kind.Move:

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        internal static Object Clone(Object original, Transform parent, Pose? pose, bool worldSpace)
+        internal static Object Clone(Object original, Transform parent, Vector3? position, bool worldSpace)
         {
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>();
@@ -19,11 +19,7 @@ namespace UnityEngine
                 if (pair.Key is Component from && !(from is Transform))
                     CopyFields(from, (Component)pair.Value, map);
             copy.name = source.name + "(Clone)";
-            if (pose != null)
-            {
-                copy.transform.localEulerAngles = pose.Value.Rotation.eulerAngles;
-                copy.transform.position = pose.Value.Position;
-            }
+            if (position != null) copy.transform.position = position.Value;
             if (parent != null)
             {
                 Vector3 world = copy.transform.position;
@@ -48,8 +44,6 @@ namespace UnityEngine
             {
                 rt.anchorMin = rf.anchorMin;
                 rt.anchorMax = rf.anchorMax;
-                rt.anchoredPosition = rf.anchoredPosition;
-                rt.sizeDelta = rf.sizeDelta;
             }
             foreach (Component c in source.components.Skip(1))
             {

@@ -98,15 +98,16 @@ namespace UnityEngine
         {
             Time.Tick();
             if (paused) return;
-            foreach (MonoBehaviour mb in Behaviours().Where(b => b.awoken && !b.started && Live(b)).ToList())
+            List<MonoBehaviour> behaviours = Behaviours().ToList();
+            foreach (MonoBehaviour mb in behaviours)
             {
-                if (!Live(mb) || mb.started) continue;
+                if (!mb.awoken || mb.started || !Live(mb)) continue;
                 mb.started = true;
                 Invoke(mb, "Start");
             }
-            foreach (MonoBehaviour mb in Behaviours().Where(b => b.started && Live(b)).ToList())
-                if (Live(mb)) Invoke(mb, "Update");
-            foreach (MonoBehaviour mb in Behaviours().Where(b => b.coroutines.Count > 0).ToList())
+            foreach (MonoBehaviour mb in behaviours)
+                if (mb.started && Live(mb)) Invoke(mb, "Update");
+            foreach (MonoBehaviour mb in behaviours)
                 foreach (Coroutine co in mb.coroutines.ToList())
                     if (Live(mb)) co.Step();
             FlushDestroyed();

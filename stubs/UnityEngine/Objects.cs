@@ -49,12 +49,12 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return (T)Cloner.Clone(original, null, new Pose(position, rotation), true);
+            return (T)Cloner.Clone(original, null, position, true);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
-            return (T)Cloner.Clone(original, parent, new Pose(position, rotation), true);
+            return (T)Cloner.Clone(original, parent, position, true);
         }
 
         public static void Destroy(Object obj)
@@ -67,13 +67,6 @@ namespace UnityEngine
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
             if (go != null) go.transform.root.gameObject.dontDestroy = true;
         }
-    }
-
-    internal struct Pose
-    {
-        public Vector3 Position;
-        public Quaternion Rotation;
-        public Pose(Vector3 position, Quaternion rotation) { Position = position; Rotation = rotation; }
     }
 
     public sealed class GameObject : Object
@@ -92,11 +85,6 @@ namespace UnityEngine
             rect.gameObject = this;
             components.Add(rect);
             Engine.Register(this);
-        }
-
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type type in components) AddComponent(type);
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
@@ -176,8 +164,6 @@ namespace UnityEngine
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 
         public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-
-        public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -195,8 +181,6 @@ namespace UnityEngine
                     Engine.Invoke(mb, value ? "OnEnable" : "OnDisable");
             }
         }
-
-        public bool isActiveAndEnabled { get { return isEnabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -248,22 +232,10 @@ namespace UnityEngine
             set { localPosition = parentTransform == null ? value : value - parentTransform.position; }
         }
 
-        public Quaternion localRotation
-        {
-            get { return Quaternion.Euler(localEulerAngles); }
-            set { localEulerAngles = value.eulerAngles; }
-        }
-
         public Vector3 eulerAngles
         {
             get { return parentTransform == null ? localEulerAngles : parentTransform.eulerAngles + localEulerAngles; }
             set { localEulerAngles = parentTransform == null ? value : value - parentTransform.eulerAngles; }
-        }
-
-        public Quaternion rotation
-        {
-            get { return Quaternion.Euler(eulerAngles); }
-            set { eulerAngles = value.eulerAngles; }
         }
 
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
@@ -302,8 +274,6 @@ namespace UnityEngine
     {
         public Vector2 anchorMin;
         public Vector2 anchorMax = Vector2.one;
-        public Vector2 anchoredPosition;
-        public Vector2 sizeDelta;
     }
 
     public class ScriptableObject : Object

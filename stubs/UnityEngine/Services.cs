@@ -79,8 +79,6 @@ namespace UnityEngine
 
         public static void SetString(string key, string value) { values[key] = value ?? ""; }
 
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
-
         public static void DeleteAll() { values.Clear(); }
     }
 
@@ -196,11 +194,6 @@ namespace UnityEngine
         public static int Range(int minInclusive, int maxExclusive)
         {
             return maxExclusive <= minInclusive ? minInclusive : random.Next(minInclusive, maxExclusive);
-        }
-
-        public static float Range(float minInclusive, float maxInclusive)
-        {
-            return minInclusive + (float)random.NextDouble() * (maxInclusive - minInclusive);
         }
     }
 

@@ -14,23 +14,14 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static Vector2 zero { get { return new Vector2(0f, 0f); } }
         public static Vector2 one { get { return new Vector2(1f, 1f); } }
 
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
-
-        public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
     }
 
     public struct Vector2Int
     {
         public int x, y;
-
-        public Vector2Int(int x, int y)
-        {
-            this.x = x;
-            this.y = y;
-        }
     }
 
     public struct Vector3
@@ -66,17 +57,9 @@ namespace UnityEngine
         public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
     }
 
-    /// <summary> A rotation, kept as Euler angles in degrees. </summary>
+    /// <summary> A rotation; the scripts only ever pass the identity. </summary>
     public struct Quaternion
     {
-        private Vector3 euler;
-
         public static Quaternion identity { get { return new Quaternion(); } }
-
-        public static Quaternion Euler(Vector3 euler) { return new Quaternion { euler = euler }; }
-
-        public static Quaternion Euler(float x, float y, float z) { return Euler(new Vector3(x, y, z)); }
-
-        public Vector3 eulerAngles { get { return euler; } }
     }
 }
