@@ -6,8 +6,6 @@ using Xunit;
 
 public class ContinueTests : GameTest
 {
-    private static SaveData Save { get { return AppData.Instance.SaveData; } }
-
     [Fact]
     public void ASecondStartContinuesTheSave()
     {

@@ -20,6 +20,8 @@ public abstract class GameTest : IDisposable
         File.Delete(PlayerPrefs.FilePath);
     }
 
+    protected static SaveData Save { get { return AppData.Instance.SaveData; } }
+
     /// <summary> Loads `title` through the player's builders and runs its first frame. </summary>
     protected static void StartGame()
     {

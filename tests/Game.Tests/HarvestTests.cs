@@ -4,8 +4,6 @@ using Xunit;
 
 public class HarvestTests : GameTest
 {
-    private static SaveData Save { get { return AppData.Instance.SaveData; } }
-
     private static int Items { get { return Engine.Find("Items").transform.childCount; } }
 
     private static int Getpt(int item) { return AppData.Instance.ItemDatas[item][Save.ItemLevel[item] - 1].Getpt; }

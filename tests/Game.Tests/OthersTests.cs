@@ -7,8 +7,6 @@ using Xunit;
 
 public class OthersTests : GameTest
 {
-    private static SaveData Save { get { return AppData.Instance.SaveData; } }
-
     private static void Purchase(bool paid)
     {
         StartGame();
