@@ -23,6 +23,8 @@ public class HarvestTests : GameTest
         Assert.Contains("[sound] play item", Engine.Log);
         Assert.Equal(100 + Getpt(kind), Save.Moneykey);
         Assert.False(Save.IsPop[spot]);
+        Engine.Touch(item);
+        Assert.Equal(100 + Getpt(kind), Save.Moneykey);
         RunUntil(() => Items == 19, 2f);
 
         AppearScript.Instance.appearNextTime = 1f;

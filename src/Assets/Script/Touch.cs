@@ -31,6 +31,8 @@ public class Touch : MonoBehaviour, IPointerEnterHandler
 
     private int limit = 1000000000;
 
+    private bool isTouched;
+
     // Use this for initialization
     void Start()
     {
@@ -62,8 +64,9 @@ public class Touch : MonoBehaviour, IPointerEnterHandler
 
     public void OnPointerEnter(PointerEventData eventData)
     {
-        if (Input.touches.Length > 0)
+        if (Input.touches.Length > 0 && !isTouched)
         {
+            isTouched = true;
 
             SoundManager.Instance.PlaySE(SE.item, false, 0, true);
             iTween.MoveTo(target, iTween.Hash(
