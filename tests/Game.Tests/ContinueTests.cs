@@ -52,6 +52,22 @@ public class ContinueTests : GameTest
     }
 
     [Fact]
+    public void ASaveFromFewerAreasAndItemsLoadsTheNewOnesAsNew()
+    {
+        PlayerPrefs.SetString("SaveSuppression", "01");
+        PlayerPrefs.SetString("ItemLevel", "0502");
+        PlayerPrefs.Save();
+        StartGame();
+        Load("map");
+        Assert.True(Save.SaveSuppression[1][1]);
+        Assert.False(Save.SaveSuppression[4][13]);
+        Load("harvest");
+        Assert.Equal("レベル2", TextOf("Level2"));
+        Assert.Equal("レベル1", TextOf("Level3"));
+        AssertNoException();
+    }
+
+    [Fact]
     public void SumplePingPongsItsTargetsPositionRotationAndScale()
     {
         var target = new GameObject("target");

@@ -305,7 +305,7 @@ public class SaveData
 					{
 						for (int j = 0; j < pair.Value.Count; j++)
 						{
-							suppression[pair.Key][j] = str.Substring(count, 1).Equals("1");
+							suppression[pair.Key][j] = count < str.Length && str.Substring(count, 1).Equals("1");
 							count++;
 						}
 					}
@@ -343,6 +343,7 @@ public class SaveData
 				{
 					AppData.Instance.LoadItemData();
 				}
+				int count = 0;
 				string str = PlayerPrefs.GetString(PrefKey.ItemLevel.ToString());
 
 				itemLevel = new Dictionary<int, int>();
@@ -351,13 +352,14 @@ public class SaveData
 					foreach (KeyValuePair<int, List<ItemInfo>> pair in AppData.Instance.ItemDatas)
 					{
 					itemLevel.Add(pair.Key, 0);
-					if (string.IsNullOrEmpty(str))
+					if (str.Length < count + 2)
 					{
 						itemLevel[pair.Key] = 1;
 					}
 					else
 					{
-						itemLevel[pair.Key] = int.Parse(str.Substring((pair.Key - 1) * 2, 2));
+						itemLevel[pair.Key] = int.Parse(str.Substring(count, 2));
+						count += 2;
 					}
 				}
 			}
@@ -401,6 +403,7 @@ public class SaveData
 			{
 			if (mapPos == null)
 			{
+				int count = 0;
 				string str = PlayerPrefs.GetString(PrefKey.MapPos.ToString());
 
 				mapPos = new Dictionary<int, int>();
@@ -409,7 +412,7 @@ public class SaveData
 					foreach (KeyValuePair<int, List<AreaText>> pair in AppData.Instance.AreaDatas)
 					{
 						mapPos.Add(pair.Key, 0);
-					if (string.IsNullOrEmpty(str))
+					if (str.Length <= count)
 					{
 						if (pair.Key == 1)
 						{
@@ -422,7 +425,8 @@ public class SaveData
 					}
 					else
 					{
-						mapPos[pair.Key] = int.Parse(str.Substring(pair.Key - 1, 1));
+						mapPos[pair.Key] = int.Parse(str.Substring(count, 1));
+						count++;
 					}
 				}
 			}
@@ -461,7 +465,7 @@ public class SaveData
 				foreach (KeyValuePair<int, List<ListInfo>> pair in AppData.Instance.ListDatas)
 				{
 					charaRelease.Add(pair.Key, false);
-					if (string.IsNullOrEmpty(str))
+					if (str.Length <= count)
 					{
 						if (pair.Key == 1)
 						{
@@ -517,7 +521,7 @@ public class SaveData
 					foreach (KeyValuePair<int, List<StoryText>> pair in AppData.Instance.StoryDatas)
 					{
 					archiveRelease.Add(pair.Key, false);
-					if (string.IsNullOrEmpty(str))
+					if (str.Length <= count)
 					{
 						if (pair.Key == 0)
 						{
@@ -561,6 +565,7 @@ public class SaveData
 			{
 			if (landData == null)
 			{
+				int count = 0;
 				string str = PlayerPrefs.GetString(PrefKey.LandData.ToString());
 
 				landData = new Dictionary<int, int>();
@@ -569,13 +574,14 @@ public class SaveData
 					foreach (KeyValuePair<int, List<LandInfo>> pair in AppData.Instance.LandDatas)
 					{
 					landData.Add(pair.Key, 0);
-					if (string.IsNullOrEmpty(str))
+					if (str.Length < count + 2)
 					{
 						landData[pair.Key] = 0;
 					}
 					else
 					{
-						landData[pair.Key] = int.Parse(str.Substring((pair.Key - 1) * 2, 2));
+						landData[pair.Key] = int.Parse(str.Substring(count, 2));
+						count += 2;
 					}
 				}
 			}
