@@ -1,10 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Util;
+using Util.Sounds;
 using Util.UI.Text.TextController;
 using Xunit;
 
-public class LibraryTests
+public class LibraryTests : GameTest
 {
     [Fact]
     public void CsvRowsAndColumnsKeepQuotedCommasQuotesAndLineBreaks()
@@ -56,6 +57,31 @@ public class LibraryTests
         Assert.Null(text.OnClick_NextButton());
         Assert.Equal(1, closed);
         Assert.False(text.IsDisplay);
+    }
+
+    [Fact]
+    public void TextOfOneLetterOrNoneYetIsShownWithoutTyping()
+    {
+        TextController one = Controller(null, "a");
+        System.Threading.Thread.Sleep(100);
+        Assert.Equal("a", one.DisplayText());
+
+        var later = new TextController(new List<TextSentencesData>(), 50);
+        Assert.False(later.IsDisplay);
+        later.AddTextData(new TextSentencesData(new List<TextRowData> { new TextRowData("b") }, null));
+        Assert.Equal("b", later.DisplayText());
+    }
+
+    [Fact]
+    public void BgmFadesOutThenStopsAndCallsBack()
+    {
+        StartGame();
+        Load("map");
+        bool faded = false;
+        SoundManager.Instance.FadeOutBGM(0.1f, () => faded = true);
+        RunUntil(() => faded, 2f);
+        Assert.False(SoundManager.Instance.IsPlayBgm);
+        AssertNoException();
     }
 
     [Fact]

@@ -141,8 +141,14 @@ namespace Util.Sounds
           iTween.Stop(gameObject);
         }
 
-        iTween.AudioTo(gameObject, iTween.Hash("audiosource", bgmSource, "volume", 0.0f, "time", time));
+        iTween.AudioTo(gameObject, iTween.Hash("audiosource", bgmSource, "volume", 0.0f, "time", time, "oncomplete", "fadeOutComplete", "oncompleteparams", fadeOutAction));
       }
+    }
+
+    private void fadeOutComplete(Action fadeOutAction)
+    {
+      StopBGM();
+      fadeOutAction?.Invoke();
     }
 
     /// <summary>

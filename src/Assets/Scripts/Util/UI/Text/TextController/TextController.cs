@@ -60,7 +60,9 @@ namespace Util.UI.Text.TextController {
                 TextDataList = new List<TextSentencesData>();
             } else {
                 TextDataList = textDataList;
-                setDisplayTimer();
+                if (IsDisplay) {
+                    setDisplayTimer();
+                }
             }
         }
 
@@ -86,8 +88,8 @@ namespace Util.UI.Text.TextController {
         private void setDisplayTimer() {
             // テキスト速度が設定されていなければタイマーは作成しない
             if (TextSpeed != null) {
-                // テキストが空文字であればタイマーは作成しない
-                if (0 < DisplayData.DisplayData.TextData.Length) {
+                // テキストが1文字以下であればタイマーは作成しない
+                if (1 < DisplayData.DisplayData.TextData.Length) {
                     // タイマーを作成する
                     DisplayTextTimer = new Timer(DateTime.Now, (float)TextSpeed);
                 }
@@ -159,6 +161,9 @@ namespace Util.UI.Text.TextController {
             } else {
                 DisplayCharacterCount = DisplayData.DisplayData.TextData.Length;
                 DisplayTextTimer = null;
+                if (AutoNextTime != null) {
+                    AutoNextTimer = new Timer(DateTime.Now, (float)AutoNextTime);
+                }
                 return getDisplayText();
             }
         }
@@ -250,7 +255,7 @@ namespace Util.UI.Text.TextController {
             // ※ 色指定は最低文字数８で壊れているか判定できるが、次の指定が開始のみだった場合に「<color=>」の指定が可能なため、最低文字数9で判定
             if (8 < value.Length) {
                 // 末尾判定※色指定文字数は10文字で終了判定できる
-                if ("</color>".Equals(value.Substring(value.Length - 9))) {
+                if ("</color>".Equals(value.Substring(value.Length - 8))) {
                     return value;
                 }
                 // 色指定化の前後の文字数をカウントする
