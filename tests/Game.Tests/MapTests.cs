@@ -11,6 +11,7 @@ public class MapTests : GameTest
     {
         StartGame();
         Save.BannerCount = 9;
+        AdGenerationBannerManager.Instance.InterstitialBanner[0].IntervalSeconds = 600;
         Load("map");
 
         Assert.NotNull(Engine.Find("Tutorial"));
@@ -24,6 +25,10 @@ public class MapTests : GameTest
         Load("map");
         Assert.Null(Engine.Find("Tutorial"));
         Assert.Equal(1, Save.BannerCount);
+
+        Save.BannerCount = 9;
+        Load("map");
+        Assert.Single(Engine.Log, line => line == "[ad] ADGInterstitial1 shown");
         AssertNoException();
     }
 

@@ -12,6 +12,8 @@ public class MenuTests : GameTest
         Load("map");
         Assert.NotNull(Engine.Find("SP"));
         Assert.True(ADGBottom.IsShown);
+        AdGenerationBannerManager.Instance.ChangeBottomPosition(0);
+        Assert.True(ADGBottom.X > 0);
 
         Click("MAP");
         Assert.False(Find<Image>("MenuFade").enabled);

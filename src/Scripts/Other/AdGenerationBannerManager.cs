@@ -261,7 +261,7 @@ public class AdGenerationBannerManager : SingletonMonoBehaviour<AdGenerationBann
 	
 	private const float mdpi = 160f;
 	private float scale;		  // 端末解像度とADGLocationIDで使う画像の解像度の比
-	private float screenScale;	  // 画面解像度と端末解像度の比
+	private float screenScale = 1f;	  // 画面解像度と端末解像度の比
 	private int sizeScale;
 
 	/// <summary>
@@ -361,7 +361,7 @@ public class AdGenerationBannerManager : SingletonMonoBehaviour<AdGenerationBann
 
 		if (BottomBanner.IsEnableTest)
 		{
-			ADGBottom.addFANTestDevice(TopBanner.DeviceHash);
+			ADGBottom.addFANTestDevice(BottomBanner.DeviceHash);
 		}
 
 		BottomBanner.SetSpan();
@@ -488,7 +488,11 @@ public class AdGenerationBannerManager : SingletonMonoBehaviour<AdGenerationBann
 	/// </summary>
 	public void FinishADG()
 	{
+		ADGUnitySDK.finishADG();
 		ADGBottom.finishADG();
+		ADGRectangle1.finishADG();
+		ADGRectangle2.finishADG();
+		ADGRectangle3.finishADG();
 	}
 
 	/// <summary>
@@ -680,6 +684,8 @@ public class AdGenerationBannerManager : SingletonMonoBehaviour<AdGenerationBann
 					}
 					break;
 			}
+
+			InterstitialBanner[index].UpdateLastShowTime();
 		}
     }
 
