@@ -61,8 +61,8 @@ public static class Program
                 return Engine.Click(words[1], n);
             case "touch" when words.Length > 1:
                 return Engine.Touch(words[1], n);
-            case "wait" when words.Length > 1:
-                waitUntil = DateTime.Now.AddSeconds(double.Parse(words[1], CultureInfo.InvariantCulture));
+            case "wait" when words.Length > 1 && double.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double seconds):
+                waitUntil = DateTime.Now.AddSeconds(seconds);
                 return null;
             case "pause":
                 Engine.Pause(true);
