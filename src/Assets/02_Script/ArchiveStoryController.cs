@@ -184,7 +184,7 @@ public class ArchiveStoryController : MonoBehaviour
     void Update()
     {
         string text = textController.DisplayText();
-        if (!text.Equals(storyText))
+        if (!text.Equals(storyText.text))
         {
             storyText.text = text;
         }

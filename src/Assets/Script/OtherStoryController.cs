@@ -223,7 +223,7 @@ public class OtherStoryController : MonoBehaviour
         if (!isEnd)
         {
             string displayText = textController.DisplayText();
-            if (!displayText.Equals(storyText))
+            if (!displayText.Equals(storyText.text))
             {
                 storyText.text = displayText;
             }
@@ -247,6 +247,7 @@ public class OtherStoryController : MonoBehaviour
             EventImage.enabled = true;
             EventImage.sprite = textController.DisplayData.DisplayData.SpriteColorArray[0].Sprite;
             LeftFace.enabled = false;
+            RightFace.enabled = false;
         }
         else
         {

@@ -168,7 +168,7 @@ public class StoryController : MonoBehaviour
         {
             string text = textController.DisplayText();
 
-            if (!text.Equals(storyText))
+            if (!text.Equals(storyText.text))
             {
                 storyText.text = text;
             }

@@ -14,6 +14,8 @@ namespace Util {
             // 最後の占領コードを削除する
             if (csv.EndsWith("\r\n")) {
                 return csv.Substring(0, csv.Length - "\r\n".Length);
+            } else if (csv.EndsWith("\n")) {
+                return csv.Substring(0, csv.Length - "\n".Length);
             } else {
                 return csv;
             }
@@ -29,6 +31,8 @@ namespace Util {
             // 最後の占領コードを削除する
             if (csv.EndsWith("\r\n")) {
                 yield return csv.Substring(0, csv.Length - "\r\n".Length);
+            } else if (csv.EndsWith("\n")) {
+                yield return csv.Substring(0, csv.Length - "\n".Length);
             } else {
                 yield return csv;
             }
