@@ -6,7 +6,7 @@ using Util.Sounds;
 public class AreaInfo : MonoBehaviour
 {
     [System.NonSerialized]
-    public int TonkatuSource;
+    public int SuppressedLandOffset;
 
     public Dictionary<int, int> PowerDict;
 
@@ -166,7 +166,7 @@ public class AreaInfo : MonoBehaviour
                 GameObject countText = Instantiate(LandSpaceCountTextPrefab, LandCountSpaceParent);
 
                 text.GetComponent<UnityEngine.UI.Text>().text = Text.Value[0].LandName;
-                countText.GetComponent<UnityEngine.UI.Text>().text = "" + (TonkatuSource + data[1]);
+                countText.GetComponent<UnityEngine.UI.Text>().text = "" + (SuppressedLandOffset + data[1]);
             }
             else
             {

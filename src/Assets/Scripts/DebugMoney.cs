@@ -4,7 +4,7 @@ using System.Collections.Generic;
 public class DebugMoney : MonoBehaviour
 {
     int limit = 1000000000;
-    int item = 99;
+    int maxItemLevel = 99;
     public void Onclick()
     {
         if (AppData.Instance.SaveData.Moneykey < limit)
@@ -56,8 +56,8 @@ public class DebugMoney : MonoBehaviour
 
     public void aaa()
     {
-        AppData.Instance.SaveData.ItemLevel[3] = item;
-        AppData.Instance.SaveData.ItemLevel[1] = item;
-        AppData.Instance.SaveData.ItemLevel[2] = item;
+        AppData.Instance.SaveData.ItemLevel[3] = maxItemLevel;
+        AppData.Instance.SaveData.ItemLevel[1] = maxItemLevel;
+        AppData.Instance.SaveData.ItemLevel[2] = maxItemLevel;
     }
 }
