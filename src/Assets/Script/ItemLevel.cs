@@ -67,9 +67,9 @@ public class ItemLevel : MonoBehaviour
     {
         Dictionary<int, int> ItemLevel = AppData.Instance.SaveData.ItemLevel;
         nowLevel = ItemLevel[index];
-        if (AppData.Instance.ItemDatas[index][nowLevel].LevelUPpt <= SingletonMonoBehaviour<MenuController>.Instance.MoneyController.Money)
+        if (AppData.Instance.ItemDatas[index][nowLevel].LevelUPpt <= MenuController.Instance.MoneyController.Money)
         {
-            SingletonMonoBehaviour<MenuController>.Instance.MoneyController.ChangeMoney(-AppData.Instance.ItemDatas[index][nowLevel].LevelUPpt);
+            MenuController.Instance.MoneyController.ChangeMoney(-AppData.Instance.ItemDatas[index][nowLevel].LevelUPpt);
             nowLevel++;
             ItemLevel[index] = nowLevel;
             AppData.Instance.SaveData.ItemLevel = ItemLevel;

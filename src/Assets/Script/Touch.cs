@@ -78,9 +78,9 @@ public class Touch : MonoBehaviour, IPointerEnterHandler
                 );
             if (AppData.Instance.SaveData.Moneykey < limit)
             {
-                SingletonMonoBehaviour<MenuController>.Instance.MoneyController.ChangeMoney(AppData.Instance.ItemDatas[ItemNumber][itemLevel - 1].Getpt);
+                MenuController.Instance.MoneyController.ChangeMoney(AppData.Instance.ItemDatas[ItemNumber][itemLevel - 1].Getpt);
             }
-            app.Set(popTouch, System.DateTime.Now);
+            app.Set(popTouch, DateTime.Now);
             bool[] popChoice = AppData.Instance.SaveData.IsPop;
             popChoice[popTouch.index] = false;
             AppData.Instance.SaveData.IsPop = popChoice;

@@ -200,28 +200,28 @@ public class AreaInfo : MonoBehaviour
                     switch (stage.Key)
                     {
                         case 1:
-                            if (!SoundManager.Instance.IsPlayBGM(Util.Sounds.BGM.map2) && !SoundManager.Instance.IsPlayBGM(Util.Sounds.BGM.map3) && !SoundManager.Instance.IsPlayBGM(Util.Sounds.BGM.map4))
+                            if (!SoundManager.Instance.IsPlayBGM(BGM.map2) && !SoundManager.Instance.IsPlayBGM(BGM.map3) && !SoundManager.Instance.IsPlayBGM(BGM.map4))
                             {
-                                SoundManager.Instance.PlayBGM(Util.Sounds.BGM.map1);
+                                SoundManager.Instance.PlayBGM(BGM.map1);
                             }                                
                             break;
 
                         case 2:
-                            if (!SoundManager.Instance.IsPlayBGM(Util.Sounds.BGM.map3) && !SoundManager.Instance.IsPlayBGM(Util.Sounds.BGM.map4))
+                            if (!SoundManager.Instance.IsPlayBGM(BGM.map3) && !SoundManager.Instance.IsPlayBGM(BGM.map4))
                             {
-                                SoundManager.Instance.PlayBGM(Util.Sounds.BGM.map2);
+                                SoundManager.Instance.PlayBGM(BGM.map2);
                             }                                
                             break;
 
                         case 3:
-                            if (!SoundManager.Instance.IsPlayBGM(Util.Sounds.BGM.map4))
+                            if (!SoundManager.Instance.IsPlayBGM(BGM.map4))
                             {
-                                SoundManager.Instance.PlayBGM(Util.Sounds.BGM.map3);
+                                SoundManager.Instance.PlayBGM(BGM.map3);
                             }
                             break;
 
                         case 4:
-                            SoundManager.Instance.PlayBGM(Util.Sounds.BGM.map4);
+                            SoundManager.Instance.PlayBGM(BGM.map4);
                             break;
                     }
                 }
@@ -240,7 +240,7 @@ public class AreaInfo : MonoBehaviour
     
     public void ButtonClick()
     {
-        SoundManager.Instance.PlaySE(Util.Sounds.SE.ok);
+        SoundManager.Instance.PlaySE(SE.ok);
     }
 
     void Interstitial()

@@ -91,7 +91,7 @@ public class Choice : MonoBehaviour
             if (Tgl.AnyTogglesOn())
             {
                 button.interactable = true;
-                sup.Target = (Tgl.ActiveToggles().First()).image;
+                sup.Target = Tgl.ActiveToggles().First().image;
                 priceText.text = "-" + money + " SP";
 
                 foreach (var area in AppData.Instance.AreaDatas)

@@ -22,11 +22,11 @@ public class StoryText
 
         if (row[6].StartsWith("event_"))
         {
-            Sprite = UnityEngine.Resources.Load<Sprite>(string.Format("Common/Events/{0}", row[6]));
+            Sprite = Resources.Load<Sprite>(string.Format("Common/Events/{0}", row[6]));
         }
         else
         {
-            Sprite = UnityEngine.Resources.Load<Sprite>(string.Format("Common/Chara/{0}", row[6]));
+            Sprite = Resources.Load<Sprite>(string.Format("Common/Chara/{0}", row[6]));
         }
         
     }

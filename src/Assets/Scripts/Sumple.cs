@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Sumple : MonoBehaviour
 {
-    public UnityEngine.GameObject target;
+    public GameObject target;
     // Use this for initialization
     void Start()
     {

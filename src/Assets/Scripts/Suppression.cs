@@ -10,14 +10,14 @@ public class Suppression : MonoBehaviour
 {
     [System.NonSerialized]
     public Image Target;
-    public UnityEngine.GameObject error;
-    public UnityEngine.GameObject TextBackGround;
+    public GameObject error;
+    public GameObject TextBackGround;
     public AreaInfo areaInfo;
     private Choice choice;
     private Toggle toggle;
     private int price;
 
-    public UnityEngine.Color color = Color.red;
+    public Color color = Color.red;
 
     void Start()
     {

@@ -478,7 +478,7 @@ public class AdGenerationBannerManager : SingletonMonoBehaviour<AdGenerationBann
 	{
 
 		ADGBottom.changeLocationADG(
-				ADGBottom.X = ((float)Screen.width * screenScale * scale - ADGBottom.Width) / 2, 
+				ADGBottom.X = (Screen.width * screenScale * scale - ADGBottom.Width) / 2, 
 				Screen.height * screenScale * scale - ADGBottom.Height - up
 			);
 	}

@@ -14,18 +14,18 @@ public static class AdManager
 		switch (bannerPos)
 		{
 			case BannerPosition.Bottom:
-				if (SingletonMonoBehaviour<AdGenerationBannerManager>.Instance.BottomBanner.CheckShow)
+				if (AdGenerationBannerManager.Instance.BottomBanner.CheckShow)
 				{
-					SingletonMonoBehaviour<AdGenerationBannerManager>.Instance.ShowADG(
+					AdGenerationBannerManager.Instance.ShowADG(
 						AdGenerationBannerManager.ADGType.Bottom
 					  );
 				}
 
 				break;
 			case BannerPosition.Top:
-				if (SingletonMonoBehaviour<AdGenerationBannerManager>.Instance.TopBanner.CheckShow)
+				if (AdGenerationBannerManager.Instance.TopBanner.CheckShow)
 				{
-					SingletonMonoBehaviour<AdGenerationBannerManager>.Instance.ShowADG(
+					AdGenerationBannerManager.Instance.ShowADG(
 						AdGenerationBannerManager.ADGType.Top
 					  );
 				}
@@ -45,18 +45,18 @@ public static class AdManager
 		switch (bannerPos)
 		{
 			case BannerPosition.Bottom:
-				if (SingletonMonoBehaviour<AdGenerationBannerManager>.Instance.BottomBanner.IsVisible)
+				if (AdGenerationBannerManager.Instance.BottomBanner.IsVisible)
 				{
-					SingletonMonoBehaviour<AdGenerationBannerManager>.Instance.HideADG(
+					AdGenerationBannerManager.Instance.HideADG(
 						AdGenerationBannerManager.ADGType.Bottom
 					  );
 				}
 
 				break;
 			case BannerPosition.Top:
-				if (SingletonMonoBehaviour<AdGenerationBannerManager>.Instance.TopBanner.IsVisible)
+				if (AdGenerationBannerManager.Instance.TopBanner.IsVisible)
 				{
-					SingletonMonoBehaviour<AdGenerationBannerManager>.Instance.HideADG(
+					AdGenerationBannerManager.Instance.HideADG(
 						AdGenerationBannerManager.ADGType.Top
 					  );
 				}
@@ -67,19 +67,19 @@ public static class AdManager
 
 	public static void SetDelegate(AdfurikunMovieRewardUtility.ADF_MovieStatus ADFMovieStatus, Action action)
 	{
-		SingletonMonoBehaviour<AdfurikunManager>.Instance.SetDelegate(ADFMovieStatus, action);
+		AdfurikunManager.Instance.SetDelegate(ADFMovieStatus, action);
 	}
 
 	public static void RemoveDelegate(AdfurikunMovieRewardUtility.ADF_MovieStatus ADFMovieStatus, Action action)
 	{
-		SingletonMonoBehaviour<AdfurikunManager>.Instance.RemoveDelegate(ADFMovieStatus, action);
+		AdfurikunManager.Instance.RemoveDelegate(ADFMovieStatus, action);
 	}
 
 	public static void ShowMovie()
 	{
 		if (IsPreparedMovie)
 		{
-			SingletonMonoBehaviour<AdfurikunManager>.Instance.ShowMovie();
+			AdfurikunManager.Instance.ShowMovie();
 		}
 	}
 
@@ -93,33 +93,33 @@ public static class AdManager
 
 	public static void ShowCustomSizeAd(int index = 0)
 	{
-		if (SingletonMonoBehaviour<AdGenerationBannerManager>.Instance.RectangleBanner[index].CheckShow)
+		if (AdGenerationBannerManager.Instance.RectangleBanner[index].CheckShow)
 		{
-			SingletonMonoBehaviour<AdGenerationBannerManager>.Instance.ShowRectangle(index);
+			AdGenerationBannerManager.Instance.ShowRectangle(index);
 		}
 	}
 
 	public static void HideCustomSizeAd(int index = 0)
 	{
-		if (SingletonMonoBehaviour<AdGenerationBannerManager>.Instance.RectangleBanner[index].IsVisible)
+		if (AdGenerationBannerManager.Instance.RectangleBanner[index].IsVisible)
 		{
-			SingletonMonoBehaviour<AdGenerationBannerManager>.Instance.HideRectangle(index);
+			AdGenerationBannerManager.Instance.HideRectangle(index);
 		}
 	}
 
 	public static void ShowInterAd(int index = 0)
 	{
-		if (SingletonMonoBehaviour<AdGenerationBannerManager>.Instance.InterstitialBanner[index].CheckShow)
+		if (AdGenerationBannerManager.Instance.InterstitialBanner[index].CheckShow)
 		{
-			SingletonMonoBehaviour<AdGenerationBannerManager>.Instance.ShowInterstitial(index);
+			AdGenerationBannerManager.Instance.ShowInterstitial(index);
 		}
 	}
 
 	public static void HideInterAd(int index)
 	{
-		if (SingletonMonoBehaviour<AdGenerationBannerManager>.Instance.InterstitialBanner[index].IsVisible)
+		if (AdGenerationBannerManager.Instance.InterstitialBanner[index].IsVisible)
 		{
-			SingletonMonoBehaviour<AdGenerationBannerManager>.Instance.HideInterADG(index);
+			AdGenerationBannerManager.Instance.HideInterADG(index);
 		}
 	}
 }

@@ -19,14 +19,14 @@ public class FeverTimer : MonoBehaviour
 
 	void Start()
 	{
-		starttime = SingletonMonoBehaviour<AppData>.Instance.SaveData.FeverStartTime;
+		starttime = AppData.Instance.SaveData.FeverStartTime;
 	}
 
 	void Update()
 	{
 		if (starttime.HasValue)
 		{
-			appear = SingletonMonoBehaviour<AppearScript>.Instance;
+			appear = AppearScript.Instance;
 
 			appear.appearNextTime = 0.075f;
 
@@ -34,20 +34,20 @@ public class FeverTimer : MonoBehaviour
 
 			time = nowtime - starttime.Value;
 
-			if (FeverTimer.FeverTime <= time.TotalSeconds)
+			if (FeverTime <= time.TotalSeconds)
 			{
 				appear.appearNextTime = 15.0f;
 				timerText.enabled = false;
 				starttime = DateTime.MinValue;
-				SingletonMonoBehaviour<AppData>.Instance.SaveData.FeverStartTime = starttime;
+				AppData.Instance.SaveData.FeverStartTime = starttime;
 				starttime = DateTime.Now;
-				SingletonMonoBehaviour<AppData>.Instance.SaveData.FeverTime = starttime.Value;
+				AppData.Instance.SaveData.FeverTime = starttime.Value;
 				PlayerPrefs.Save();
 				starttime = null;
 			}
 			else
 			{
-				timerText.text = "フィーバー中\nあと" + (new TimeSpan(0, 0, FeverTimer.FeverTime) - time).ToString("ss");
+				timerText.text = "フィーバー中\nあと" + (new TimeSpan(0, 0, FeverTime) - time).ToString("ss");
 			}
 		}
 	}
