@@ -96,8 +96,7 @@ public class AppearScript : SingletonMonoBehaviour<AppearScript>
             elapsedTime = (float)(DateTime.Now - lastGetTime).TotalSeconds;
         }
 
-        float popNumberf = elapsedTime / appearNextTime;
-        int popNumber = (int)popNumberf;
+        int popNumber = (int)(elapsedTime / appearNextTime);
         elapsedTime = elapsedTime - popNumber * appearNextTime;
 
         if(popNumber > count)
@@ -167,15 +166,13 @@ public class AppearScript : SingletonMonoBehaviour<AppearScript>
     /// <param name="saveTime"></param>
     public void Set(PopTouch popTouch, DateTime saveTime)
     {
-        bool[] popChoice = Count();
+        Count();
 
         //どのお金も最初に消えた時点
         if (count == 0)
         {
-            DateTime lastGetTime = AppData.Instance.SaveData.PopLastTime;
             //判定を出したら時間を保存
-            lastGetTime = DateTime.Now;
-            AppData.Instance.SaveData.PopLastTime = lastGetTime;
+            AppData.Instance.SaveData.PopLastTime = DateTime.Now;
             PlayerPrefs.Save();
         }
     }
@@ -209,8 +206,7 @@ public class AppearScript : SingletonMonoBehaviour<AppearScript>
                         popChoice[i] = true;
                         AppData.Instance.SaveData.IsPop = popChoice;
                         //判定を出したら時間を保存
-                        DateTime lastGetTime = DateTime.Now;
-                        AppData.Instance.SaveData.PopLastTime = lastGetTime;
+                        AppData.Instance.SaveData.PopLastTime = DateTime.Now;
                         AppData.Instance.SaveData.PopItem = ItemChoiceArray;
                         PlayerPrefs.Save();
 
@@ -283,7 +279,7 @@ public class AppearScript : SingletonMonoBehaviour<AppearScript>
             if (PauseTime != null)
             {
                 //消えているpopの数を数える
-                bool[] popChoice = Count();
+                Count();
                 if (0 < count)
                 {
                     //複数回出現することはない

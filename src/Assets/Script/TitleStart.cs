@@ -9,8 +9,6 @@ using Util.Sounds;
 
 public class TitleStart : MonoBehaviour
 {
-    Int32 check;
-
     public GameObject tutorialBackGround;
 
     public GameObject Cover;
@@ -33,8 +31,7 @@ public class TitleStart : MonoBehaviour
     /// </summary>
     public void Tutorial()
     {
-        check = AppData.Instance.SaveData.FirstPlay;
-        if (check == 0)
+        if (AppData.Instance.SaveData.FirstPlay == 0)
         {
             Cover.SetActive(true);
             image.SetActive(true);

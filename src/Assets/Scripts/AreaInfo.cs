@@ -80,9 +80,7 @@ public class AreaInfo : MonoBehaviour
             tutorial.SetActive(true);
             iTween.ScaleTo(tutorial, iTween.Hash("x", 1, "y", 1));
 
-            number = 1;
-
-            AppData.Instance.SaveData.FirstPlay = number;
+            AppData.Instance.SaveData.FirstPlay = 1;
             PlayerPrefs.Save();
         }
     }

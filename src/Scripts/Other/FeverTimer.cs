@@ -38,10 +38,8 @@ public class FeverTimer : MonoBehaviour
 			{
 				appear.appearNextTime = 15.0f;
 				timerText.enabled = false;
-				starttime = DateTime.MinValue;
-				AppData.Instance.SaveData.FeverStartTime = starttime;
-				starttime = DateTime.Now;
-				AppData.Instance.SaveData.FeverTime = starttime.Value;
+				AppData.Instance.SaveData.FeverStartTime = DateTime.MinValue;
+				AppData.Instance.SaveData.FeverTime = DateTime.Now;
 				PlayerPrefs.Save();
 				starttime = null;
 			}
