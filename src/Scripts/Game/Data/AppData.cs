@@ -222,14 +222,14 @@ public class SaveData
 				isPop = new bool[20];
 				if (string.IsNullOrEmpty(str))
 				{
-					for (int i = 0; i < 20; i++)
+					for (int i = 0; i < isPop.Length; i++)
 					{
 						isPop[i] = true;
 					}
 				}
 			else 
 				{
-					for (int i = 0; i < 20; i++)
+					for (int i = 0; i < isPop.Length; i++)
 					{
 						isPop[i] = str.Substring(i, 1).Equals("1");
 					}
@@ -715,14 +715,14 @@ public class SaveData
 				popItem = new int[20];
 				if (string.IsNullOrEmpty(str))
 				{
-					for (int i = 0; i < 20; i++)
+					for (int i = 0; i < popItem.Length; i++)
 					{
 						popItem[i] = 3;
 					}
 				}
 				else
 				{
-					for (int i = 0; i < 20; i++)
+					for (int i = 0; i < popItem.Length; i++)
 					{
 						popItem[i] = int.Parse(str.Substring(i, 1));
 					}
