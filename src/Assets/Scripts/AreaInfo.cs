@@ -156,23 +156,23 @@ public class AreaInfo : MonoBehaviour
     {
         Dictionary<int, int> data = AppData.Instance.SaveData.LandData;
 
-        foreach (var Text in AppData.Instance.LandDatas)
+        foreach (var land in AppData.Instance.LandDatas)
         {
-            if (!PowerDict.ContainsKey(Text.Key))
+            if (!PowerDict.ContainsKey(land.Key))
             {
                 GameObject text = Instantiate(LandSpaceTextPrefab, LandSpaceParent);
                 GameObject countText = Instantiate(LandSpaceCountTextPrefab, LandCountSpaceParent);
 
-                text.GetComponent<UnityEngine.UI.Text>().text = Text.Value[0].LandName;
-                countText.GetComponent<UnityEngine.UI.Text>().text = "" + (SuppressedLandOffset + data[1]);
+                text.GetComponent<Text>().text = land.Value[0].LandName;
+                countText.GetComponent<Text>().text = "" + (SuppressedLandOffset + data[1]);
             }
             else
             {
                 GameObject text = Instantiate(LandSpaceTextPrefab, LandSpaceParent);
                 GameObject countText = Instantiate(LandSpaceCountTextPrefab, LandCountSpaceParent);
 
-                text.GetComponent<UnityEngine.UI.Text>().text = Text.Value[0].LandName;
-                countText.GetComponent<UnityEngine.UI.Text>().text = "" + (PowerDict[Text.Key] - data[Text.Key]);
+                text.GetComponent<Text>().text = land.Value[0].LandName;
+                countText.GetComponent<Text>().text = "" + (PowerDict[land.Key] - data[land.Key]);
             }
         }
     }
