@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using Util;
 using Util.Sounds;
 
 public class Touch : MonoBehaviour, IPointerEnterHandler

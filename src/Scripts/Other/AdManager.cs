@@ -1,5 +1,4 @@
 using System;
-using Util;
 
 public static class AdManager
 {

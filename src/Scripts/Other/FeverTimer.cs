@@ -2,7 +2,6 @@ using System;
 
 using UnityEngine;
 using UnityEngine.UI;
-using Util;
 
 public class FeverTimer : MonoBehaviour
 {
